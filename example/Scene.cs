@@ -43,8 +43,7 @@ public static class Scene
 		startup.Tutorial = tutorial;
 
 		New("ModelDemo");
-		var loadingCam = New("LoadingCam");
-		loadingCam.tag = "MainCamera";
+		var loadingCam = New("LoadingCam", tag: "MainCamera");
 		loadingCam.AddComponent<Camera>();
 		server.UI = ui;
 		server.loadingcam = loadingCam;
@@ -58,9 +57,9 @@ public static class Scene
 		}
 	}
 
-	static GameObject New(string name, GameObject parent = null, bool active = true)
+	static GameObject New(string name, GameObject parent = null, bool active = true, string tag = "Untagged")
 	{
-		var go = new GameObject(name);
+		var go = new GameObject(name) { tag = tag };
 		go.transform.parent = parent?.transform;
 		go.SetActive(active);
 		return go;
@@ -68,8 +67,7 @@ public static class Scene
 
 	static GameObject Player(string name)
 	{
-		var root = New(name);
-		root.tag = "Player";
+		var root = New(name, tag: "Player");
 		var view = root.AddComponent<PhotonView>();
 		root.AddComponent<CharacterController>().enabled = false;
 		var walk = root.AddComponent<Autowalk>();
@@ -85,13 +83,11 @@ public static class Scene
 		view.observed = root.AddComponent<NetworkCharactar>();
 		root.AddComponent<AudioSource>();
 
-		var head = New("Head", root, false);
-		head.tag = "MainCamera";
+		var head = New("Head", root, false, "MainCamera");
 		head.AddComponent<Camera>();
 		head.AddComponent<CardboardHead>();
 		head.AddComponent<StereoController>();
-		var model = New("Model", root);
-		model.tag = "Player";
+		var model = New("Model", root, tag: "Player");
 		model.AddComponent<rotatechar>().enabled = false;
 		model.AddComponent<Animator>();
 		model.AddComponent<Collider>();
@@ -108,8 +104,7 @@ public static class Scene
 
 	static GameObject Mushroom()
 	{
-		var root = New("MushroomCollectable");
-		root.tag = "MushroomCollectable";
+		var root = New("MushroomCollectable", tag: "MushroomCollectable");
 		root.AddComponent<PhotonView>();
 		root.AddComponent<MushroomCollectable>().impact = new AudioClip { name = "MushroomImpact" };
 		root.AddComponent<Collider>();

@@ -69,7 +69,7 @@ public class ShootingScript : Photon.MonoBehaviour {
 	}
 
 	[PunRPC]
-	public void GotShot(NetworkMessageInfo info)
+	public void GotShot(PhotonMessageInfo info)
 	{
 		Debug.Log ("Melons" + health);
 		// Two hits from 100 bring health to 0, which triggers a respawn.

@@ -1,6 +1,5 @@
 // Replacement for the Photon Unity Networking client (PUN): rooms, players, scores, instantiation,
-// RPCs and view sync, in this process when offline, else through the relay in stubs/relay (the
-// Photon server's stand-in) at the host and port in PhotonServerSettings.
+// RPCs and view sync, offline in this process, else through the relay in stubs/relay.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Net.Sockets;
@@ -11,15 +10,8 @@ namespace Photon
 {
 	public class MonoBehaviour : UnityEngine.MonoBehaviour
 	{
-		public PhotonView photonView
-		{
-			get
-			{
-				for (var t = transform; t != null; t = t.parent)
-					if (t.GetComponent<PhotonView>() is PhotonView view) return view;
-				return null;
-			}
-		}
+		public PhotonView photonView => ViewOf(transform);
+		static PhotonView ViewOf(Transform t) => t == null ? null : t.GetComponent<PhotonView>() ?? ViewOf(t.parent);
 	}
 }
 
@@ -30,7 +22,7 @@ public struct PhotonMessageInfo { }
 
 public class PhotonStream
 {
-	internal List<object> values = new();
+	internal List<object> values = [];
 	int next;
 	public bool isWriting;
 	public void SendNext(object value) => values.Add(value);
@@ -56,7 +48,7 @@ public class PhotonPlayer
 
 public class PhotonView : UnityEngine.MonoBehaviour
 {
-	internal static Dictionary<int, PhotonView> views = new();
+	internal static Dictionary<int, PhotonView> views = [];
 	int id;
 	internal int ownerId;
 	public Component observed;
@@ -68,19 +60,16 @@ public class PhotonView : UnityEngine.MonoBehaviour
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters) => PhotonNetwork.Rpc(PhotonNetwork.masterId, this, methodName, parameters);
 	public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters) => PhotonNetwork.Rpc(targetPlayer.ID, this, methodName, parameters);
 
-	void OnDestroy()
-	{
-		if (views.GetValueOrDefault(id) == this) views.Remove(id);
-	}
+	void OnDestroy() => views.Remove(id);
 }
 
 public static class PhotonNetwork
 {
 	public static PhotonPlayer player = new();
 	public static bool offlineMode;
-	public static Dictionary<string, Func<GameObject>> prefabs = new();
+	public static Dictionary<string, Func<GameObject>> prefabs = [];
 	internal static int masterId;
-	static List<PhotonPlayer> others = new();
+	static List<PhotonPlayer> others = [];
 	static bool inRoom;
 	static int lastViewId;
 	static string version;
@@ -99,9 +88,8 @@ public static class PhotonNetwork
 	public static void ConnectUsingSettings(string gameVersion)
 	{
 		version = gameVersion;
-		var settings = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "PhotonServerSettings"))
-			.Select(l => l.Split('=')).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1]);
-		try { client = new TcpClient(settings["host"], int.Parse(settings["port"])); }
+		var settings = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PhotonServerSettings")).Split();
+		try { client = new TcpClient(settings[0], int.Parse(settings[1])); }
 		catch (SocketException e)
 		{
 			Debug.Log("Could not connect to the Photon server: " + e.Message);
@@ -117,7 +105,6 @@ public static class PhotonNetwork
 		}) { IsBackground = true };
 		reading.Start();
 		state = ConnectionState.Connecting;
-		Send("hello");
 	}
 
 	public static void JoinRandomRoom()
@@ -202,7 +189,7 @@ public static class PhotonNetwork
 					m.Invoke(script, m.GetParameters().Length > args.Length ? args.Append(new PhotonMessageInfo()).ToArray() : args);
 					return;
 				}
-		Debug.LogError($"RPC {method} with {args.Length} values fits no [PunRPC] method on PhotonView {view.viewID}");
+		Debug.LogError($"No [PunRPC] {method} on PhotonView {view.viewID} takes {args.Length} values");
 	}
 
 	static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, int id, int owner)
@@ -219,7 +206,7 @@ public static class PhotonNetwork
 	static void Serialize(PhotonView view, PhotonStream stream) =>
 		((UnityEngine.MonoBehaviour)view.observed).Call("OnPhotonSerializeView", stream, new PhotonMessageInfo());
 
-	// At the end of each frame: this client's views are sent, then what came in is handled.
+	// At the end of each frame: this client's views are sent, then what had come in is handled.
 	static void Pump()
 	{
 		foreach (var view in ViewsOf(player.ID).Where(v => inRoom && v.observed != null))
@@ -228,7 +215,8 @@ public static class PhotonNetwork
 			Serialize(view, stream);
 			Send($"o\tV\t{view.viewID}" + string.Concat(stream.values.Select(a => "\t" + Encode(a))));
 		}
-		for (var queue = inbox; queue != null && queue == inbox && queue.TryDequeue(out var line);)
+		var queue = inbox;
+		for (int n = queue?.Count ?? 0; n > 0 && queue == inbox && queue.TryDequeue(out var line); n--)
 		{
 			try { Handle(line.Split('\t')); }
 			catch (Exception e) { Debug.LogError(e.InnerException ?? e); }

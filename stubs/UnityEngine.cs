@@ -2,8 +2,8 @@
 // math, sphere physics, PlayerPrefs and frame loop that the game's scripts and the example
 // call, with Unity's left-handed axes (y up, z forward).
 using System.Collections;
-using System.Globalization;
 using System.Reflection;
+using N = System.Numerics;
 
 namespace UnityEngine;
 
@@ -18,8 +18,8 @@ public class Object
 
 public class GameObject : Object
 {
-	internal static List<GameObject> all = new();
-	internal List<Component> components = new();
+	internal static List<GameObject> all = [];
+	internal List<Component> components = [];
 	public Transform transform;
 	public string tag = "Untagged";
 	public bool activeSelf = true;
@@ -115,7 +115,7 @@ public class Transform : Component, IEnumerable
 {
 	public Vector3 localPosition;
 	public Quaternion localRotation = Quaternion.identity;
-	internal List<Transform> children = new();
+	internal List<Transform> children = [];
 	Transform parentTransform;
 
 	public Transform parent
@@ -124,17 +124,10 @@ public class Transform : Component, IEnumerable
 		set { parentTransform?.children.Remove(this); parentTransform = value; value?.children.Add(this); }
 	}
 
-	public Vector3 position
-	{
-		get => parent == null ? localPosition : parent.position + parent.rotation * localPosition;
-		set => localPosition = parent == null ? value : Quaternion.Inverse(parent.rotation) * (value - parent.position);
-	}
-
-	public Quaternion rotation
-	{
-		get => parent == null ? localRotation : parent.rotation * localRotation;
-		set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
-	}
+	Vector3 parentPosition => parent?.position ?? default;
+	Quaternion parentRotation => parent?.rotation ?? Quaternion.identity;
+	public Vector3 position { get => parentPosition + parentRotation * localPosition; set => localPosition = Quaternion.Inverse(parentRotation) * (value - parentPosition); }
+	public Quaternion rotation { get => parentRotation * localRotation; set => localRotation = Quaternion.Inverse(parentRotation) * value; }
 
 	public Vector3 eulerAngles => rotation.eulerAngles;
 	public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
@@ -148,35 +141,28 @@ public struct Vector3
 {
 	public float x, y, z;
 	public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public static Vector3 zero => new Vector3(0, 0, 0);
-	public float magnitude => MathF.Sqrt(Dot(this, this));
-	public Vector3 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
-	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-	public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
-	public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+	public static implicit operator N.Vector3(Vector3 v) => new(v.x, v.y, v.z);
+	public static implicit operator Vector3(N.Vector3 v) => new(v.X, v.Y, v.Z);
+	public static Vector3 zero => default;
+	public float magnitude => ((N.Vector3)this).Length();
+	public Vector3 normalized => magnitude > 1e-5f ? N.Vector3.Normalize(this) : zero;
+	public static Vector3 operator +(Vector3 a, Vector3 b) => (N.Vector3)a + (N.Vector3)b;
+	public static Vector3 operator -(Vector3 a, Vector3 b) => (N.Vector3)a - (N.Vector3)b;
+	public static Vector3 operator *(Vector3 a, float d) => (N.Vector3)a * d;
+	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => N.Vector3.Lerp(a, b, Math.Clamp(t, 0, 1));
+	public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
 }
 
 public struct Quaternion
 {
 	public float x, y, z, w;
 	public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-	public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+	public static implicit operator N.Quaternion(Quaternion q) => new(q.x, q.y, q.z, q.w);
+	public static implicit operator Quaternion(N.Quaternion q) => new(q.X, q.Y, q.Z, q.W);
+	public static Quaternion identity => N.Quaternion.Identity;
 
 	// Unity's order: z, then x, then y.
-	public static Quaternion Euler(Vector3 e)
-	{
-		Quaternion Axis(float degrees, Vector3 axis)
-		{
-			var half = degrees * MathF.PI / 360;
-			var s = axis * MathF.Sin(half);
-			return new Quaternion(s.x, s.y, s.z, MathF.Cos(half));
-		}
-		return Axis(e.y, new Vector3(0, 1, 0)) * Axis(e.x, new Vector3(1, 0, 0)) * Axis(e.z, new Vector3(0, 0, 1));
-	}
+	public static Quaternion Euler(Vector3 e) => N.Quaternion.CreateFromYawPitchRoll(e.y * MathF.PI / 180, e.x * MathF.PI / 180, e.z * MathF.PI / 180);
 
 	public Vector3 eulerAngles
 	{
@@ -190,37 +176,18 @@ public struct Quaternion
 		}
 	}
 
-	public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-
-	public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
-		a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-		a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
-		a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
-		a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-
-	public static Vector3 operator *(Quaternion q, Vector3 v)
-	{
-		var u = new Vector3(q.x, q.y, q.z);
-		var t = Vector3.Cross(u, v) * 2;
-		return v + t * q.w + Vector3.Cross(u, t);
-	}
-
-	public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-	{
-		t = Math.Clamp(t, 0, 1);
-		if (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-		var q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
-		var n = MathF.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-		return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
-	}
+	public static Quaternion Inverse(Quaternion q) => N.Quaternion.Inverse(q);
+	public static Quaternion operator *(Quaternion a, Quaternion b) => (N.Quaternion)a * (N.Quaternion)b;
+	public static Vector3 operator *(Quaternion q, Vector3 v) => N.Vector3.Transform(v, q);
+	public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => N.Quaternion.Lerp(a, b, Math.Clamp(t, 0, 1));
 }
 
 // The frame loop that the engine runs; the example drives it.
 public static class Engine
 {
 	internal static Action pump;
-	static List<string> gui = new();
-	public static string[] labels = Array.Empty<string>();
+	internal static List<string> gui = [];
+	public static string[] labels = [];
 
 	static IEnumerable<MonoBehaviour> Scripts(List<GameObject> objects) => objects
 		.Where(g => GameObject.all.Contains(g) && g.activeInHierarchy)
@@ -242,15 +209,13 @@ public static class Engine
 	{
 		foreach (var g in GameObject.all.Where(g => g.transform.parent == null).ToList()) GameObject.Destroy(g);
 	}
-
-	internal static void Label(string text) => gui.Add(text);
 }
 
 public static class Time { public static float deltaTime; }
 
 public static class Input
 {
-	public static Dictionary<string, float> axes = new();
+	public static Dictionary<string, float> axes = [];
 	public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
 }
 
@@ -271,7 +236,7 @@ public static class Debug
 
 public static class GUILayout
 {
-	public static void Label(string text) => Engine.Label(text);
+	public static void Label(string text) => Engine.gui.Add(text);
 }
 
 public class TooltipAttribute : Attribute
@@ -285,29 +250,15 @@ public class Mesh { }
 public static class PlayerPrefs
 {
 	public static string path = "PlayerPrefs.txt";
-	static string loadedPath;
-	static Dictionary<string, string> values;
-
-	static Dictionary<string, string> Values
-	{
-		get
-		{
-			if (loadedPath != path)
-			{
-				loadedPath = path;
-				values = File.Exists(path) ? File.ReadAllLines(path).Select(l => l.Split('=', 2)).ToDictionary(p => p[0], p => p[1]) : new();
-			}
-			return values;
-		}
-	}
-
+	static Dictionary<string, string> Values => File.Exists(path) ? File.ReadAllLines(path).Select(l => l.Split('=', 2)).ToDictionary(p => p[0], p => p[1]) : new();
 	public static int GetInt(string key) => int.TryParse(GetString(key), out var value) ? value : 0;
 	public static void SetInt(string key, int value) => SetString(key, value.ToString());
 	public static string GetString(string key, string defaultValue = "") => Values.GetValueOrDefault(key, defaultValue);
 
 	public static void SetString(string key, string value)
 	{
-		Values[key] = value;
+		var values = Values;
+		values[key] = value;
 		File.WriteAllLines(path, values.Select(p => p.Key + "=" + p.Value));
 	}
 }
@@ -327,7 +278,7 @@ public class AudioSource : Component
 
 public class Animator : Component
 {
-	internal Dictionary<string, float> floats = new();
+	internal Dictionary<string, float> floats = [];
 	public void SetFloat(string name, float value) => floats[name] = value;
 	public float GetFloat(string name) => floats.GetValueOrDefault(name);
 }
@@ -345,9 +296,9 @@ public class Collider : Behaviour
 
 public class CharacterController : Collider
 {
-	List<Collider> touching = new();
+	List<Collider> touching = [];
 
-	// Colliders that it touches now and did not at the last Move, however it got there, get OnCollisionEnter.
+	// What it touches now and did not at the last Move gets OnCollisionEnter.
 	public void Move(Vector3 motion)
 	{
 		transform.position += motion;
@@ -386,7 +337,7 @@ public static class Physics
 		foreach (var c in Colliders())
 		{
 			var o = origin - c.transform.position;
-			float b = Vector3.Dot(o, d), outside = Vector3.Dot(o, o) - c.radius * c.radius, disc = b * b - outside;
+			float b = N.Vector3.Dot(o, d), outside = N.Vector3.Dot(o, o) - c.radius * c.radius, disc = b * b - outside;
 			if (outside <= 0 || disc < 0) continue;
 			var distance = -b - MathF.Sqrt(disc);
 			if (distance < 0 || distance > maxDistance) continue;
@@ -396,6 +347,3 @@ public static class Physics
 		return hitInfo.collider != null;
 	}
 }
-
-// Unity's old built-in networking type, named by ShootingScript.GotShot.
-public struct NetworkMessageInfo { }

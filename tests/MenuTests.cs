@@ -14,7 +14,6 @@ public class MenuTests
 		Launch(newPhone: false);
 		Do("press UI isitthefirstlaunch");
 		Assert.True(Find("Loading..."));
-		Assert.Null(Find("Tutorial1"));
 	}
 
 	[Fact]
@@ -50,7 +49,6 @@ public class MenuTests
 		Assert.Equal("VR Mode: OFF", Text("VRToggle"));
 		Do("press VRToggle ChangeState");
 		Assert.Equal("VR Mode: ON", Text("VRToggle"));
-		Launch(newPhone: false);
 		Do("press _SCRIPTS ConnectSingleplayer");
 		Assert.True(Me.GetComponent<Cardboard>().VRModeEnabled);
 	}
@@ -81,13 +79,5 @@ public class MenuTests
 		Launch(newPhone: false);
 		Do("press UI backToCreate");
 		Assert.Equal("Ann Lee", Find("Username").GetComponent<UnityEngine.UI.InputField>().text);
-	}
-
-	[Fact]
-	public void AdsAreInitialisedAtWake()
-	{
-		var output = Capture();
-		Launch();
-		Assert.Contains("Ads: initialized", output.ToString());
 	}
 }

@@ -1,3 +1,4 @@
+global using Object = UnityEngine.Object;
 using UnityEngine;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,8 +38,38 @@ public static class Phone
 	public static void Seconds(float seconds) => Frames((int)(seconds * 60));
 	public static GameObject Find(string name) => GameObject.Find(name);
 	public static string Text(string name) => Find(name).GetComponent<UnityEngine.UI.Text>().text;
-	public static GameObject Me => UnityEngine.Object.FindObjectsOfType<Autowalk>().Single(a => a.enabled).gameObject;
-	public static MushroomCollectable[] Mushrooms => UnityEngine.Object.FindObjectsOfType<MushroomCollectable>();
+	public static GameObject Me => Object.FindObjectsOfType<Autowalk>().Single(a => a.enabled).gameObject;
+	public static MushroomCollectable[] Mushrooms => Object.FindObjectsOfType<MushroomCollectable>();
+	public static string List => Find("PlayerList").GetComponent<TextMesh>().text;
+	public static float Speed(GameObject player) => player.GetComponentInChildren<Animator>().GetFloat("Speed");
+	public static GameObject[] Others => Object.FindObjectsOfType<Autowalk>().Where(a => !a.enabled).Select(a => a.gameObject).ToArray();
+
+	// Runs frames in real time until the condition holds (ten seconds at most).
+	public static void Until(Func<bool> condition)
+	{
+		for (int i = 0; i < 600 && !condition(); i++)
+		{
+			Thread.Sleep(15);
+			Frames(1);
+		}
+		Assert.True(condition());
+	}
+
+	public static void Live(float seconds)
+	{
+		var end = DateTime.Now.AddSeconds(seconds);
+		Until(() => DateTime.Now > end);
+	}
+
+	public static string[] Connect(string name) => ["press UI backToCreate", "type Username " + name, "press UI OnChangeName", "press _SCRIPTS Connect"];
+
+	public static GameObject Online(string name)
+	{
+		Launch();
+		Do(Connect(name));
+		Until(() => !Find("UI"));
+		return Me;
+	}
 
 	public static GameObject SinglePlayer()
 	{

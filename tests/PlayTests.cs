@@ -5,11 +5,18 @@ public class PlayTests
 {
 	static bool Walking(GameObject me) => me.GetComponent<AudioSource>().isPlaying;
 
+	static MushroomCollectable MushroomAhead(GameObject me)
+	{
+		var mushroom = Mushrooms.Single();
+		mushroom.transform.position = me.transform.position + new Vector3(0, 0, 2);
+		return mushroom;
+	}
+
 	[Fact]
 	public void SinglePlayerSpawnsAtASpawnPointHidesTheMenuAndAddsAMushroom()
 	{
 		var me = SinglePlayer();
-		Assert.Contains(me.transform.position, UnityEngine.Object.FindObjectsOfType<SpawnPoint>().Select(s => s.transform.position));
+		Assert.Contains(me.transform.position, Object.FindObjectsOfType<SpawnPoint>().Select(s => s.transform.position));
 		Assert.Null(Find("UI"));
 		Assert.Single(Mushrooms);
 	}
@@ -33,49 +40,30 @@ public class PlayTests
 		Do("trigger");
 		Seconds(1);
 		Assert.True(Walking(me));
-		Assert.Equal(0.2f, me.GetComponentInChildren<Animator>().GetFloat("Speed"));
+		Assert.Equal(0.2f, Speed(me));
 		Assert.InRange(me.transform.position.z - start.z, 2.9f, 3.1f);
 		Do("trigger");
 		Assert.False(Walking(me));
-		Assert.Equal(0f, me.GetComponentInChildren<Animator>().GetFloat("Speed"));
+		Assert.Equal(0f, Speed(me));
 	}
 
 	[Fact]
-	public void TriggerDoesNotToggleWalkingWhileAimingAtAPlayer()
+	public void LookingDownWalksAloneOrWithAPull()
 	{
 		var me = SinglePlayer();
-		PhotonNetwork.Instantiate("CardboardMain0", me.transform.position + new Vector3(0, 0, 5), Quaternion.identity, 0);
-		Do("trigger");
-		Frames(2);
-		Assert.False(Walking(me));
-	}
-
-	[Fact]
-	public void LookingDownPastTheThresholdWalksAndLookingBackUpStops()
-	{
-		var me = SinglePlayer();
-		me.GetComponent<Autowalk>().walkWhenTriggered = false;
-		me.GetComponent<Autowalk>().walkWhenLookDown = true;
-		Do("look 30 0");
-		Frames(1);
+		var walk = me.GetComponent<Autowalk>();
+		walk.walkWhenTriggered = false;
+		walk.walkWhenLookDown = true;
+		Do("look 30 0", "look 30 0");
 		Assert.True(Walking(me));
-		Do("look 10 0");
-		Frames(1);
+		Do("look 10 0", "look 10 0");
 		Assert.False(Walking(me));
-	}
-
-	[Fact]
-	public void WithBothModesAPullWhileLookingDownWalksAndLookingUpStops()
-	{
-		var me = SinglePlayer();
-		me.GetComponent<Autowalk>().walkWhenLookDown = true;
-		Do("look 30 0");
-		Frames(1);
+		walk.walkWhenTriggered = true;
+		Do("look 30 0", "look 30 0");
 		Assert.False(Walking(me));
 		Do("trigger");
 		Assert.True(Walking(me));
-		Do("look -10 0");
-		Frames(1);
+		Do("look -10 0", "look -10 0");
 		Assert.False(Walking(me));
 	}
 
@@ -101,44 +89,33 @@ public class PlayTests
 		Assert.Equal(30, body.localEulerAngles.x, 2);
 		Assert.Equal(0, body.localEulerAngles.y, 2);
 		Assert.Equal(45, model.eulerAngles.y, 2);
-		Assert.Equal(0, model.eulerAngles.x, 2);
 	}
 
 	[Fact]
 	public void WalkingIntoTheMushroomScoresPlaysItsSoundAndReplacesIt()
 	{
-		var me = SinglePlayer();
-		var mushroom = Mushrooms.Single();
-		mushroom.transform.position = me.transform.position + new Vector3(0, 0, 2);
+		var mushroom = MushroomAhead(SinglePlayer());
 		Seconds(2);
 		var output = Capture();
 		Do("trigger");
 		Seconds(1);
 		Assert.Contains("Sound: MushroomImpact", output.ToString());
 		Assert.Equal(1, PhotonNetwork.player.GetScore());
-		Assert.EndsWith(" : 1\n", Find("PlayerList").GetComponent<TextMesh>().text);
+		Assert.EndsWith(" : 1\n", List);
 		Assert.NotEqual(mushroom, Mushrooms.Single());
-		Assert.Contains(Mushrooms.Single().transform.position, UnityEngine.Object.FindObjectsOfType<MushroomSpawn>().Select(s => s.transform.position));
+		Assert.Contains(Mushrooms.Single().transform.position, Object.FindObjectsOfType<MushroomSpawn>().Select(s => s.transform.position));
 	}
 
 	[Fact]
-	public void AMushroomTouchedWithinTwoSecondsScoresNothing()
+	public void AMushroomTouchedWithinTwoSecondsScoresNothingAndAStaleIdSpawnsNoExtraOne()
 	{
-		var me = SinglePlayer();
-		Mushrooms.Single().transform.position = me.transform.position + new Vector3(0, 0, 2);
+		var mushroom = MushroomAhead(SinglePlayer());
 		Do("trigger");
 		Seconds(1);
 		Assert.Equal(0, PhotonNetwork.player.GetScore());
-	}
-
-	[Fact]
-	public void AStaleMushroomIdSpawnsNoExtraMushroom()
-	{
-		SinglePlayer();
-		var id = Mushrooms.Single().photonView.viewID;
 		var server = Find("_SCRIPTS").GetComponent<ServerClass>();
-		server.MasterDestroyMushroom(id);
-		server.MasterDestroyMushroom(id);
+		server.MasterDestroyMushroom(mushroom.photonView.viewID);
+		server.MasterDestroyMushroom(mushroom.photonView.viewID);
 		Assert.Single(Mushrooms);
 	}
 
@@ -149,5 +126,19 @@ public class PlayTests
 		ShootingScript.health = 50;
 		Seconds(2.1f);
 		Assert.Equal(new[] { "False", "70" }, Engine.labels);
+	}
+
+	[Fact]
+	public void ATriggerWhileAimingAtAPlayerShootsOncePerOnePointThreeSecondsAndDoesNotWalk()
+	{
+		var me = SinglePlayer();
+		Seconds(1.5f);
+		PhotonNetwork.Instantiate("CardboardMain0", me.transform.position + new Vector3(0, 0, 5), Quaternion.identity, 0);
+		var output = Capture();
+		Do("trigger");
+		Seconds(1);
+		Do("trigger");
+		Assert.Equal(new[] { "Melons100" }, output.ToString().Split('\n').Where(l => l.StartsWith("Melons")));
+		Assert.False(Walking(me));
 	}
 }

@@ -1,10 +1,10 @@
-// Stand-in for the Photon game server: a relay on loopback for the Photon client replacement
-// (stubs/Photon.cs). It matches rooms by game version, numbers the actors, keeps their names and
-// scores, the master and the instantiated objects for late joiners, and passes events on.
+// Stand-in for the Photon game server, on loopback: rooms by game version, actors, their names and
+// scores, the master, instantiated objects kept for late joiners, and events passed on.
 using System.Net;
 using System.Net.Sockets;
 
-var port = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "PhotonServerSettings")).First(l => l.StartsWith("port="))[5..];
+// The settings file holds the host and the port.
+var port = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PhotonServerSettings")).Split()[1];
 var rooms = new List<Room>();
 var listener = new TcpListener(IPAddress.Loopback, int.Parse(port));
 listener.Start();
@@ -19,6 +19,7 @@ void Serve(TcpClient tcp)
 {
 	var me = new Actor(new StreamWriter(tcp.GetStream()) { AutoFlush = true });
 	var reader = new StreamReader(tcp.GetStream());
+	me.Send("lobby");
 	try
 	{
 		for (string line; (line = reader.ReadLine()) != null;)
@@ -35,9 +36,6 @@ void Handle(Actor me, string line)
 	var room = me.room;
 	switch (a[0])
 	{
-		case "hello":
-			me.Send("lobby");
-			break;
 		case "join":
 			room = rooms.FirstOrDefault(r => r.version == a[1]);
 			if (room == null) me.Send("fail");
@@ -68,7 +66,6 @@ void Join(Actor me, Room room)
 	me.room = room;
 	me.id = ++room.lastId;
 	room.actors.Add(me);
-	Console.WriteLine($"Actor {me.id} joined a room of version {room.version}");
 	me.Send($"joined\t{me.id}\t{room.actors[0].id}");
 	foreach (var ev in room.players.Values.Concat(room.cache.Select(c => c.ev))) me.Send(ev);
 }
@@ -82,7 +79,6 @@ void Leave(Actor me)
 	room.actors.Remove(me);
 	room.cache.RemoveAll(c => c.owner == me.id);
 	room.players.Remove(me.id);
-	Console.WriteLine($"Actor {me.id} left");
 	if (room.actors.Count == 0) rooms.Remove(room);
 	foreach (var to in room.actors)
 	{
@@ -95,9 +91,9 @@ class Room(string version)
 {
 	public string version = version;
 	public int lastId;
-	public List<Actor> actors = new();
-	public List<(int view, int owner, string ev)> cache = new();
-	public Dictionary<int, string> players = new();
+	public List<Actor> actors = [];
+	public List<(int view, int owner, string ev)> cache = [];
+	public Dictionary<int, string> players = [];
 }
 
 class Actor(StreamWriter writer)
