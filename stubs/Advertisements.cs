@@ -15,7 +15,11 @@ public static class Advertisement
 	public static bool isSupported => true;
 	public static bool isReady() => initialized;
 
-	public static void Initialize(string gameId, bool testMode) => initialized = true;
+	public static void Initialize(string gameId, bool testMode)
+	{
+		initialized = true;
+		Debug.Log("Ads: initialized " + gameId);
+	}
 
 	public static void Show(string placementId, ShowOptions showOptions)
 	{
