@@ -104,9 +104,9 @@ public class MonoBehaviour : Behaviour
 	}
 
 	// As in Unity, an exception in a script is logged and the frame goes on.
-	internal void Run(string method, params object[] args)
+	internal void Run(string method)
 	{
-		try { Call(method, args); }
+		try { Call(method); }
 		catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
 	}
 }
