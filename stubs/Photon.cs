@@ -174,7 +174,7 @@ public static class PhotonNetwork
 	internal static void Rpc(int target, PhotonView view, string method, object[] args)
 	{
 		if (target == player.ID) Invoke(view, method, args);
-		else Send($"{target}\tR\t{view.viewID}\t{method}" + string.Concat(args.Select(a => "\t" + Encode(a))));
+		else Send($"{target}\tR\t{view.viewID}\t{method}" + EncodeAll(args));
 	}
 
 	// The [PunRPC] method whose parameters take the values, with an optional last PhotonMessageInfo.
@@ -209,11 +209,11 @@ public static class PhotonNetwork
 	// At the end of each frame: this client's views are sent, then what had come in is handled.
 	static void Pump()
 	{
-		foreach (var view in ViewsOf(player.ID).Where(v => inRoom && v.observed != null))
+		foreach (var view in ViewsOf(player.ID).Where(v => inRoom && !offlineMode && v.observed != null))
 		{
 			var stream = new PhotonStream { isWriting = true };
 			Serialize(view, stream);
-			Send($"o\tV\t{view.viewID}" + string.Concat(stream.values.Select(a => "\t" + Encode(a))));
+			Send($"o\tV\t{view.viewID}" + EncodeAll(stream.values));
 		}
 		var queue = inbox;
 		for (int n = queue?.Count ?? 0; n > 0 && queue == inbox && queue.TryDequeue(out var line); n--)
@@ -281,6 +281,8 @@ public static class PhotonNetwork
 		Quaternion q => FormattableString.Invariant($"q{q.x},{q.y},{q.z},{q.w}"),
 		_ => "s" + value,
 	};
+
+	static string EncodeAll(IEnumerable<object> values) => string.Concat(values.Select(v => "\t" + Encode(v)));
 
 	static object Decode(string text)
 	{
