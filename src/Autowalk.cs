@@ -65,13 +65,11 @@ public class Autowalk : Photon.MonoBehaviour
 		//Let the player move. Direction are on the move-axis in Unity.
 		Vector3 forward = new Vector3(head.transform.forward.x, 0, head.transform.forward.z).normalized * -(Input.GetAxis("Vertical") * 10) * Time.deltaTime;
 
-		Quaternion rot = Quaternion.Euler (new Vector3(0, -transform.rotation.eulerAngles.y, 0));
-
 		// This is a constant sink per second, not an accelerating fall. It keeps the controller
 		// pressed down every frame.
 		forward.y -= gravity * Time.deltaTime;
 
-		controller.Move (rot * forward);
+		controller.Move (forward);
 
 		//Only change walking state when not aiming at another player
 		if(shoot.AmILookingAtPlayer() == false){

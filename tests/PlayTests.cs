@@ -26,7 +26,8 @@ public class PlayTests
 	{
 		var me = SinglePlayer();
 		var start = me.transform.position;
-		Do("look 0 90", "stick -1");
+		me.transform.rotation = Quaternion.Euler(new Vector3(0, 90, 0));
+		Do("look 0 0", "stick -1");
 		Seconds(0.5f);
 		Assert.InRange(me.transform.position.x - start.x, 4.5f, 5.5f);
 		Assert.Equal(start.z, me.transform.position.z, 3);
