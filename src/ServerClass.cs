@@ -34,8 +34,7 @@ public class ServerClass : Photon.MonoBehaviour {
     void Start()
     {
         mushroom = GameObject.FindGameObjectWithTag("MushroomCollectable");
-        // -1 means never sleep, so the screen stays on while playing.
-        Screen.sleepTimeout = (int)(-1.0F);
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         spawnSpots = FindObjectsOfType<SpawnPoint>();
         spawnMushroomSpots = FindObjectsOfType<MushroomSpawn>();
         // "Player" is used when no name has been saved.

@@ -227,6 +227,8 @@ public static class Random
 
 public static class Screen { public static int sleepTimeout; }
 
+public static class SleepTimeout { public const int NeverSleep = -1; }
+
 public static class Debug
 {
 	public static void Log(object message) => Console.WriteLine(message);
