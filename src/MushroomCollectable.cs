@@ -26,7 +26,7 @@ public class MushroomCollectable : Photon.MonoBehaviour
 			if (collision.collider.tag == "Player")
 			{
 				PhotonPlayer player = collision.gameObject.GetPhotonView ().owner;
-				AudioSource.PlayClipAtPoint (impact, new Vector3 (this.transform.position.x, this.transform.position.y, this.transform.position.z));
+				AudioSource.PlayClipAtPoint (impact, transform.position);
 				Debug.Log ("AHHH!!");
 				GameObject.Find ("_SCRIPTS").GetComponent<ServerClass> ().mushroomcollected (player, photonView);
 			}

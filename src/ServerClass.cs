@@ -164,7 +164,7 @@ public class ServerClass : Photon.MonoBehaviour {
             // Set Mushroom's spawning point and if it is a good one
             // Instantiating the Mushroom.
             MushroomSpawn spawnMushroomSpot = spawnMushroomSpots[Random.Range(0, spawnMushroomSpots.Length)];
-            GameObject mushi = PhotonNetwork.Instantiate("MushroomCollectable", spawnMushroomSpot.transform.position,
+            PhotonNetwork.Instantiate("MushroomCollectable", spawnMushroomSpot.transform.position,
                 spawnMushroomSpot.transform.rotation, 0);
         }
     }
