@@ -82,6 +82,6 @@ public class ShootingScript : Photon.MonoBehaviour {
 	void OnGUI()
 	{
 		GUILayout.Label (AmILookingAtPlayer ().ToString());
-		GUILayout.Label ((health).ToString());
+		GUILayout.Label (health.ToString());
 	}
 }

@@ -15,12 +15,12 @@ public class VREnabled : MonoBehaviour {
 	void Update () {
         if (VRMode == false)
         {
-            thisText.text = ("VR Mode: OFF");
+            thisText.text = "VR Mode: OFF";
         }
 
         else if (VRMode == true)
         {
-            thisText.text = ("VR Mode: ON");
+            thisText.text = "VR Mode: ON";
         }
     }
 

@@ -12,7 +12,7 @@ public class rotatechar : MonoBehaviour {
 
 		// Keeps only head yaw, in world space, so the character turns without tilting.
 		Quaternion q = Cardboard.SDK.HeadPose.Orientation;
-		Vector3 euler = new Vector3 (-0, q.eulerAngles.y, -0);
+		Vector3 euler = new Vector3 (0, q.eulerAngles.y, 0);
 		transform.rotation = Quaternion.Euler (euler);
 	}
 }
