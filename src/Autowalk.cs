@@ -130,9 +130,9 @@ public class Autowalk : Photon.MonoBehaviour
 
 			// Translate works in local space. Rotating the world-space head direction by the
 			// inverse body yaw expresses it in local axes, as long as the body only has yaw.
-			Quaternion rot2 = Quaternion.Euler (new Vector3 (0, -transform.rotation.eulerAngles.y, 0));
+			Quaternion rot = Quaternion.Euler (new Vector3 (0, -transform.rotation.eulerAngles.y, 0));
 
-			transform.Translate (rot2 * forward2);
+			transform.Translate (rot * forward2);
 		} else {
 			anim.SetFloat ("Speed", 0f);
 		}
