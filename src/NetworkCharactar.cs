@@ -34,10 +34,7 @@ public class NetworkCharactar : Photon.MonoBehaviour {
 			stream.SendNext(transform.position);
 			stream.SendNext(transform.rotation);
 
-			if(anim == null)
-			{
-			}
-			else
+			if(anim != null)
 			{
 				stream.SendNext(anim.GetFloat("Speed"));
 			}
@@ -47,10 +44,7 @@ public class NetworkCharactar : Photon.MonoBehaviour {
 			realPosition = (Vector3)stream.ReceiveNext();
 			realRotation = (Quaternion)stream.ReceiveNext();
 
-			if(anim == null)
-			{
-			}
-			else
+			if(anim != null)
 			{
 				anim.SetFloat("Speed", (float)stream.ReceiveNext());
 			}
